@@ -1,0 +1,8 @@
+namespace CaptureScreen
+{
+    public struct SIZE
+    {
+        public int cx;
+        public int cy;
+    }
+}
