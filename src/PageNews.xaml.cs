@@ -144,6 +144,15 @@ namespace PrivaZo
         #region 顶部信息
         void TopMsgBind() 
         {
+            NewsMode top = NewsData.GetNews(1).FirstOrDefault();
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                if (top != null)
+                {
+                    msgtitle.Content = top.title;
+                    msgcontnet.Text = top.desc;
+                }
+            }));
         }
         #endregion
     }

@@ -31,9 +31,8 @@ namespace PrivaZo.Video
                 foreach (var item1 in files)
                 {
                     FileInfo fi = new FileInfo(item1);
-                    // Substring match, so any name containing ".mp4" is taken, for example
-                    // a.mp4.bak.
-                    if(fi.Name.Contains(".mp4"))
+                    // Only names that end in ".mp4" are taken, so a.mp4.bak is not.
+                    if(fi.Name.EndsWith(".mp4"))
                     {
                         var wrap = new WrapPanel();
                         wrap.Width = 1000;
@@ -47,9 +46,7 @@ namespace PrivaZo.Video
                         label2.Content = fi.LastWriteTime.ToString();
                         var label3 = new Label();
                         label3.Width = 120;
-                        // Integer division happens first, so the size is in whole MB: 5767168
-                        // bytes gives 5MB, not 5.5.
-                        label3.Content = Math.Round(fi.Length / 1024 / 1024d, 2) + "MB";
+                        label3.Content = Math.Round(fi.Length / 1024d / 1024, 2) + "MB";
                         var label4 = new Label();
                         label4.Width = 120;
                         label4.Content = "mp4";
@@ -65,6 +62,7 @@ namespace PrivaZo.Video
                         var label7 = new Label();
                         label7.Width = 80;
                         label7.Content = "删除";
+                        label7.Tag = item1;
                         label7.MouseLeftButtonDown += new MouseButtonEventHandler(ldelete_MouseLeftButtonDown);
                         var label8 = new Label();
                         label8.Width = 80;
@@ -94,7 +92,9 @@ namespace PrivaZo.Video
 
         private void ldelete_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-
+            var label = (Label)sender;
+            File.Delete(label.Tag.ToString());
+            Locallist.Children.Remove((UIElement)label.Parent);
         }
 
         private void lshare_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -1,0 +1,2 @@
+-- DamageMeter 1.0
+DamageMeter = { window = "party" }

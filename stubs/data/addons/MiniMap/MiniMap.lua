@@ -1,0 +1,2 @@
+-- MiniMap 1.1
+MiniMap = { scale = 1.5, showCoords = true }
