@@ -156,7 +156,7 @@ namespace PrivaZo
             downgrid.VerticalAlignment = System.Windows.VerticalAlignment.Top;
             downgrid.Width = 260;
             downgrid.Background = System.Windows.Media.Brushes.Black;
-            downgrid.Opacity = 75d;
+            downgrid.Opacity = 0.75d;
             downgrid.Visibility = Visibility.Hidden;             
             ProgressBar pbar = new ProgressBar();
             pbar.Height = 6;
@@ -218,25 +218,29 @@ namespace PrivaZo
             g.Visibility = Visibility.Visible;
             ProgressBar pbar = g.Children[0] as ProgressBar;
             WebClient client = new WebClient();
-            string ress = client.DownloadString(Common.serverurl + "/Addons/UpdateCount/" + aItem.AddonsID);
             try
             {//远程文件下载
+                string ress = client.DownloadString(Common.serverurl + "/Addons/UpdateCount/" + aItem.AddonsID);
                 string downurl = Common.serverurl + "/addonsdown/" + aItem.zipname;
                 client.DownloadFileAsync(new Uri(downurl), savepath);
             }
             catch (Exception ec)
             {
                 LogData.SaveLog("下载出错:" + ec.Message+ec.StackTrace);
+                client.Dispose();
+                g.Visibility = Visibility.Hidden;
+                return;
             }            
-            bool isinsert = false;
             client.DownloadProgressChanged += new DownloadProgressChangedEventHandler((sender1, downe) =>
             {                   
                 pbar.Value = downe.ProgressPercentage;                
-                 if (pbar.Value == 100)
+            });
+            client.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler((sender1, downe) =>
+            {
+                client.Dispose();
+                g.Visibility = Visibility.Hidden;
+                if (downe.Error == null)
                 {
-                    if (isinsert)
-                        return;
-                    isinsert = true;
                     try
                     {
                         if (Common.InstallAddons(savepath, Common.GetSetting().AddonsPath))
@@ -250,7 +254,12 @@ namespace PrivaZo
                     }
                     catch (Exception ex) 
                     {
+                        LogData.SaveLog("安装插件出错:" + ex.Message + ex.StackTrace);
                     }                   
+                }
+                else
+                {
+                    LogData.SaveLog("下载出错:" + downe.Error.Message);
                 }
             });
         }

@@ -47,6 +47,8 @@ namespace PrivaZo
                 dt.IsEnabled = true;
                 dt.Tick+=new EventHandler(timer_Tick) ;
                 dt.Interval = new TimeSpan(0, 0, 3);
+                this.Loaded += (sender, e) => dt.Start();
+                this.Unloaded += (sender, e) => dt.Stop();
                 HotImage.MouseLeftButtonDown += new MouseButtonEventHandler(HotImage_MouseLeftButtonDown);
             }));
         }
@@ -56,6 +58,10 @@ namespace PrivaZo
         }
         private void timer_Tick(object sender, EventArgs e)
         {
+            if (ImagePoint.Children.Count == 0)
+            {
+                return;
+            }
             foreach (Image img in ImagePoint.Children)
             {
                 img.Source = new BitmapImage(new Uri("Resources/dot1.png", UriKind.RelativeOrAbsolute));

@@ -43,7 +43,15 @@ namespace PrivaZo
                     {
                         this.Dispatcher.BeginInvoke(new Action(() =>
                         {
-
+                            BitmapImage bmp;
+                            try
+                            {// 不是图片的文件跳过
+                                bmp = new BitmapImage(new Uri(item.FullName));
+                            }
+                            catch (Exception)
+                            {
+                                return;
+                            }
                             if (day != item.CreationTime.Day)
                             {
                                 day = item.CreationTime.Day;
@@ -68,7 +76,7 @@ namespace PrivaZo
                             Image imgage = new Image();
                             imgage.Margin = new Thickness(0, 0, 0, 0);
                             imgage.Tag = item.FullName;
-                            imgage.Source = new BitmapImage(new Uri(item.FullName));
+                            imgage.Source = bmp;
                             brd.Child = imgage;
                             li.Last().Children.Add(brd);
                             imgage.MouseLeftButtonDown += new MouseButtonEventHandler(i_MouseLeftButtonDown);

@@ -13,9 +13,8 @@ namespace PrivaZo
         public Setting()
         {
             InitializeComponent();
-            // Reads the version from a file named PrivaZo.exe resolved against the working
-            // directory, not the running assembly.
-            Ver.Content = "当前版本 " + FileVersionInfo.GetVersionInfo("PrivaZo.exe").FileVersion;
+            // Reads the version from the running PrivaZo.exe, wherever the working directory is.
+            Ver.Content = "当前版本 " + FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetExecutingAssembly().Location).FileVersion;
 
         }
 

@@ -33,6 +33,11 @@ namespace PrivaZo
         /// </summary>
         private static int y;
 
+        /// <summary>
+        /// Set when a chunk upload fails; the entry is then not posted.
+        /// </summary>
+        private static bool failed;
+
         private Stopwatch sw = new Stopwatch();
         private string filename = "";
         public Upload(string _path)
@@ -73,6 +78,7 @@ namespace PrivaZo
             // Both counters must be reset before reading, since they are static.
             max = 0;
             y = 0;
+            failed = false;
             // Many chunk requests run at once; the default per-host limit would queue them.
             ServicePointManager.DefaultConnectionLimit = 512;//设置最大socket连接数为512
             // The file is read whole into memory before any upload starts.
@@ -124,9 +130,9 @@ namespace PrivaZo
                 WebClient n = new WebClient();
                 // The chunk index goes in the query string as postion; the file name is escaped
                 // because it comes from the local disk.
-                n.UploadDataAsync(new Uri(Common.serverurl + "/upfile?filename=" + Uri.EscapeDataString(filename1) + "&postion=" + postion), bf);
                 n.UploadProgressChanged += new UploadProgressChangedEventHandler(w_UploadProgressChanged);
                 n.UploadDataCompleted += new UploadDataCompletedEventHandler(w_UploadDataCompleted);
+                n.UploadDataAsync(new Uri(Common.serverurl + "/upfile?filename=" + Uri.EscapeDataString(filename1) + "&postion=" + postion), bf);
             }).Start();
 
         }
@@ -137,12 +143,17 @@ namespace PrivaZo
         }
 
         /// <summary>
-        /// Runs once per chunk on a completion thread; it fires on errors too, because e.Error is
-        /// not checked.
+        /// Runs once per chunk on a completion thread, on errors too; several can run at once, so
+        /// the count is taken with Interlocked.
         /// </summary>
         private void w_UploadDataCompleted(object sender, UploadDataCompletedEventArgs e)
         {
-            y = y + 1;
+            if (e.Error != null)
+            {
+                failed = true;
+                Data.LogData.SaveLog("上传出错:" + e.Error.Message);
+            }
+            int done = Interlocked.Increment(ref y);
 
             // The progress bar belongs to the UI thread, so the update is marshalled through the
             // Dispatcher.
@@ -151,15 +162,20 @@ namespace PrivaZo
             }));
 
             Console.WriteLine(max+" "+y);
-            // When every chunk has completed, the entry is posted with a media tag that embeds the
-            // file name.
-            if (y == max)
+            // When every chunk has completed and none failed, the entry is posted with a media tag
+            // that embeds the file name.
+            if (done == max)
             {
                 Console.WriteLine(sw.ElapsedMilliseconds);
                 WebClient n = new WebClient();
                 sw.Stop();
-                Data.Webapi.Post(vc, vt + "[media=mp4,500,375]http://down.videoshare.example/video/" + filename + "[/media]");
+                bool posted = !failed && Data.Webapi.Post(vc, vt + "[media=mp4,500,375]http://down.videoshare.example/video/" + filename + "[/media]");
                 this.Dispatcher.Invoke(new Action(() => {
+                    if (!posted)
+                    {
+                        MessageBox.Show("上传分享失败");
+                        return;
+                    }
                     MessageBox.Show("上传分享成功");
                     this.Close();
                 }));

@@ -37,6 +37,7 @@ namespace PrivaZo
 
             my_DispatcherTimer.Start();
             my_DispatcherTimer.Tick += new EventHandler(timer_Tick);
+            this.Closed += (sender, e) => my_DispatcherTimer.Stop();
 
             setmax.MouseLeftButtonDown += new MouseButtonEventHandler(setmax_MouseLeftButtonDown);
 

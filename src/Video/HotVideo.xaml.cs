@@ -56,6 +56,10 @@ namespace PrivaZo.Video
             timer.Tick += new EventHandler(timer_Tick);
 
             timer.Interval=new TimeSpan(0,0,3);
+
+            // Stopped while the page is away, so a page left behind stops ticking.
+            this.Loaded += (sender, e) => timer.Start();
+            this.Unloaded += (sender, e) => timer.Stop();
         }
 
         private void timer_Tick(object sender, EventArgs e)
