@@ -220,7 +220,7 @@ namespace PrivaZo
             WebClient client = new WebClient();
             try
             {//远程文件下载
-                string ress = client.DownloadString(Common.serverurl + "/Addons/UpdateCount/" + aItem.AddonsID);
+                client.DownloadString(Common.serverurl + "/Addons/UpdateCount/" + aItem.AddonsID);
                 string downurl = Common.serverurl + "/addonsdown/" + aItem.zipname;
                 client.DownloadFileAsync(new Uri(downurl), savepath);
             }
@@ -245,11 +245,9 @@ namespace PrivaZo
                     {
                         if (Common.InstallAddons(savepath, Common.GetSetting().AddonsPath))
                         {
-                            {
-                                aItem.InstallState = 2;
-                                gr.Children.Clear();
-                                BindAddonsChildren(gr, aItem);
-                            }
+                            aItem.InstallState = 2;
+                            gr.Children.Clear();
+                            BindAddonsChildren(gr, aItem);
                         }
                     }
                     catch (Exception ex) 

@@ -167,7 +167,6 @@ namespace PrivaZo
             if (done == max)
             {
                 Console.WriteLine(sw.ElapsedMilliseconds);
-                WebClient n = new WebClient();
                 sw.Stop();
                 bool posted = !failed && Data.Webapi.Post(vc, vt + "[media=mp4,500,375]http://down.videoshare.example/video/" + filename + "[/media]");
                 this.Dispatcher.Invoke(new Action(() => {

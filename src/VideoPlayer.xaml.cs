@@ -53,7 +53,7 @@ namespace PrivaZo
                 // swallowed.
                 this.DragMove();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 
             }
@@ -118,7 +118,6 @@ namespace PrivaZo
 
         private void VideoPlayer_Loaded(object sender, RoutedEventArgs e)
         {
-            //Play the video first, in order to topographic sketch map the first frame of video.
             InitializePropertyValues();
             // Playing for 100 ms then pausing makes the first frame show; the sleep blocks the UI
             // thread for that time.
@@ -148,11 +147,11 @@ namespace PrivaZo
 
         private void ChangeMediaVolume(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            vplayer.Volume = (double)Volume.Value;
+            vplayer.Volume = Volume.Value;
         }
         private void InitializePropertyValues()
         {
-            vplayer.Volume = (double)Volume.Value;
+            vplayer.Volume = Volume.Value;
         }
 
         void vplayer_MediaOpened(object sender, RoutedEventArgs e)

@@ -26,8 +26,7 @@ namespace PrivaZo.Video
             var dics = Directory.GetDirectories(Common.defaultVideo);
             foreach (var item in dics)
             {
-                var path = item;
-                var files = Directory.GetFiles(path);
+                var files = Directory.GetFiles(item);
                 foreach (var item1 in files)
                 {
                     FileInfo fi = new FileInfo(item1);
