@@ -31,7 +31,7 @@ namespace PrivaZo
         /// <summary>
         /// Counts finished chunk uploads; compared with max to detect the last one.
         /// </summary>
-        private static int y;
+        private static int finished;
 
         /// <summary>
         /// Set when a chunk upload fails; the entry is then not posted.
@@ -77,7 +77,7 @@ namespace PrivaZo
             filename = arrfile[arrfile.Length - 1];
             // Both counters must be reset before reading, since they are static.
             max = 0;
-            y = 0;
+            finished = 0;
             failed = false;
             // Many chunk requests run at once; the default per-host limit would queue them.
             ServicePointManager.DefaultConnectionLimit = 512;//设置最大socket连接数为512
@@ -127,12 +127,12 @@ namespace PrivaZo
         public void Post(byte[] bf,int postion,string filename1)
         {
             new Thread(delegate() {
-                WebClient n = new WebClient();
+                WebClient client = new WebClient();
                 // The chunk index goes in the query string as postion; the file name is escaped
                 // because it comes from the local disk.
-                n.UploadProgressChanged += new UploadProgressChangedEventHandler(w_UploadProgressChanged);
-                n.UploadDataCompleted += new UploadDataCompletedEventHandler(w_UploadDataCompleted);
-                n.UploadDataAsync(new Uri(Common.serverurl + "/upfile?filename=" + Uri.EscapeDataString(filename1) + "&postion=" + postion), bf);
+                client.UploadProgressChanged += new UploadProgressChangedEventHandler(w_UploadProgressChanged);
+                client.UploadDataCompleted += new UploadDataCompletedEventHandler(w_UploadDataCompleted);
+                client.UploadDataAsync(new Uri(Common.serverurl + "/upfile?filename=" + Uri.EscapeDataString(filename1) + "&postion=" + postion), bf);
             }).Start();
 
         }
@@ -153,15 +153,15 @@ namespace PrivaZo
                 failed = true;
                 Data.LogData.SaveLog("上传出错:" + e.Error.Message);
             }
-            int done = Interlocked.Increment(ref y);
+            int done = Interlocked.Increment(ref finished);
 
             // The progress bar belongs to the UI thread, so the update is marshalled through the
             // Dispatcher.
             this.Dispatcher.Invoke(new Action(()=>{
-                pload.Value = y;
+                pload.Value = finished;
             }));
 
-            Console.WriteLine(max+" "+y);
+            Console.WriteLine(max+" "+finished);
             // When every chunk has completed and none failed, the entry is posted with a media tag
             // that embeds the file name.
             if (done == max)
